@@ -275,6 +275,7 @@ public class PlayerController : MonoBehaviour
             if (context.performed)
             {
                 Debug.Log($"Player {playerInput.playerIndex} PunchRight");
+                PunchRight();
             }
         }
         else if (actionName == "Attack1")
@@ -282,6 +283,7 @@ public class PlayerController : MonoBehaviour
             if (context.performed)
             {
                 Debug.Log($"Player {playerInput.playerIndex} PunchLeft");
+                PunchLeft();
             }
         }
         else if (actionName == "Pause")
@@ -295,7 +297,7 @@ public class PlayerController : MonoBehaviour
                     return;
                 }
 
-                if (GameManager.Instance.Paused)
+                if (!GameManager.Instance.Paused)
                 {
                     GameManager.Instance.PauseGame();
                     UIManager.Instance.SetScreen(ScreenBase.ScreenType.Pause);
@@ -347,6 +349,12 @@ public class PlayerController : MonoBehaviour
     {
         if (gamepad == null) return;
         gamepad.SetMotorSpeeds(low, high);
+        Invoke(nameof(StopRumble), duration);
+    }
+
+    private void StopRumble()
+    {
+        gamepad?.SetMotorSpeeds(0, 0);
     }
 
     public void Move(Vector2 v)

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ScreenBase : MonoBehaviour
+{
+    public enum ScreenType { None, Pause }
+
+    public ScreenType Type;
+}

@@ -12,41 +12,29 @@ public class Gamepad : InputDevice
     public float lowFrequencyMotorSpeed { get; private set; }
     public float highFrequencyMotorSpeed { get; private set; }
 
-    public void SetMotorSpeeds(float lowFrequency, float highFrequency)
-    {
-        lowFrequencyMotorSpeed = lowFrequency;
-        highFrequencyMotorSpeed = highFrequency;
-    }
+    public void SetMotorSpeeds(float lowFrequency, float highFrequency) =>
+        (lowFrequencyMotorSpeed, highFrequencyMotorSpeed) = (lowFrequency, highFrequency);
 }
 
 public enum Key { F1 }
 
-public class KeyControl
-{
-    public bool wasPressedThisFrame { get; internal set; }
-}
+public record KeyControl(bool wasPressedThisFrame);
 
 public class Keyboard : InputDevice
 {
     public static Keyboard current { get; } = new();
     private readonly Dictionary<Key, int> pressedFrames = new();
 
-    public KeyControl this[Key key] => new() { wasPressedThisFrame = pressedFrames.GetValueOrDefault(key) == Time.frameCount };
+    public KeyControl this[Key key] => new(pressedFrames.GetValueOrDefault(key) == Time.frameCount);
 
-    // Presses the key in the next frame.
+    // Pressed in the next frame.
     public void Press(Key key) => pressedFrames[key] = Time.frameCount + 1;
 }
 
-public class InputAction
+public record InputAction(string name)
 {
-    public string name { get; internal set; }
-
-    public struct CallbackContext
+    public record struct CallbackContext(InputAction action, bool performed, object value)
     {
-        internal object value;
-        public InputAction action { get; internal set; }
-        public bool performed { get; internal set; }
-
         public T ReadValue<T>() where T : struct => value is T read ? read : default;
     }
 }
@@ -60,12 +48,12 @@ public class PlayerInput : MonoBehaviour
     public event Action<InputAction.CallbackContext> onActionTriggered;
     public event Action<PlayerInput> onDeviceLost, onDeviceRegained;
 
-    // What the input manager does on a join: the lowest free index, the device and its scheme, then the
-    // player's object (built inactive) is activated.
+    // What the input manager does on a join: the lowest free index, the device and its scheme, then
+    // the player's object, built inactive, is activated.
     public static PlayerInput Join(GameObject player, string controlScheme, InputDevice device)
     {
         PlayerInput input = player.GetComponent<PlayerInput>();
-        input.playerIndex = Enumerable.Range(0, players.Count + 1).First(index => players.All(other => other.playerIndex != index));
+        input.playerIndex = Enumerable.Range(0, 9).First(index => players.All(other => other.playerIndex != index));
         input.currentControlScheme = controlScheme;
         input.devices.Add(device);
         players.Add(input);
@@ -74,11 +62,9 @@ public class PlayerInput : MonoBehaviour
     }
 
     public void Trigger(string actionName, object value = null, bool performed = true) =>
-        onActionTriggered?.Invoke(new() { action = new() { name = actionName }, value = value, performed = performed });
+        onActionTriggered?.Invoke(new(new(actionName), performed, value));
 
     public void LoseDevice() => onDeviceLost?.Invoke(this);
-
     public void RegainDevice() => onDeviceRegained?.Invoke(this);
-
     private void OnDestroy() => players.Remove(this);
 }

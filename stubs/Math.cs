@@ -1,30 +1,26 @@
-// Stand-in for the Unity engine, not the engine: vectors, rotations and the few maths calls the game makes.
+// Stand-in for the Unity engine, not the engine: vectors, rotations and the few maths calls made.
 using System;
 using Numerics = System.Numerics;
 
 namespace UnityEngine;
 
-public struct Vector2
+public struct Vector2(float x, float y)
 {
-    public float x, y;
-
-    public Vector2(float x, float y) { this.x = x; this.y = y; }
+    public float x = x, y = y;
 
     public static Vector2 zero => default;
     public float sqrMagnitude => x * x + y * y;
 
     public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
     {
-        float length = MathF.Sqrt(vector.sqrMagnitude);
-        return length > maxLength ? new Vector2(vector.x * maxLength / length, vector.y * maxLength / length) : vector;
+        float scale = MathF.Min(1, maxLength / MathF.Sqrt(vector.sqrMagnitude));
+        return new(vector.x * scale, vector.y * scale);
     }
 }
 
-public struct Vector3
+public struct Vector3(float x, float y, float z)
 {
-    public float x, y, z;
-
-    public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+    public float x = x, y = y, z = z;
 
     public static Vector3 zero => default;
     public static Vector3 up => new(0, 1, 0);
@@ -32,10 +28,10 @@ public struct Vector3
     public static Vector3 forward => new(0, 0, 1);
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
-    public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
-    public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
+    public static Vector3 operator -(Vector3 a, Vector3 b) => a + -b;
+    public static Vector3 operator -(Vector3 a) => a * -1;
     public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
-    public static Vector3 operator /(Vector3 a, float d) => new(a.x / d, a.y / d, a.z / d);
+    public static Vector3 operator /(Vector3 a, float d) => a * (1 / d);
 
     public float sqrMagnitude => Dot(this, this);
     public float magnitude => MathF.Sqrt(sqrMagnitude);
@@ -51,32 +47,27 @@ public struct Quaternion
 {
     private Numerics.Quaternion value;
 
-    private Quaternion(Numerics.Quaternion value) { this.value = value; }
-
-    public static Quaternion identity => new(Numerics.Quaternion.Identity);
+    public static Quaternion identity => new() { value = Numerics.Quaternion.Identity };
 
     // Degrees, applied as the engine does: z first, then x, then y.
     public static Quaternion Euler(float x, float y, float z) =>
-        new(Numerics.Quaternion.CreateFromYawPitchRoll(y / Mathf.Rad2Deg, x / Mathf.Rad2Deg, z / Mathf.Rad2Deg));
+        new() { value = Numerics.Quaternion.CreateFromYawPitchRoll(y / Mathf.Rad2Deg, x / Mathf.Rad2Deg, z / Mathf.Rad2Deg) };
 
-    // Faces forward with the world's up kept up; the game only asks for upwards = Vector3.up.
-    public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-    {
-        Vector3 direction = forward.normalized;
-        return Euler(-MathF.Asin(direction.y) * Mathf.Rad2Deg, Mathf.Atan2(direction.x, direction.z) * Mathf.Rad2Deg, 0);
-    }
+    // Keeps the world's up; the game only asks for upwards = Vector3.up.
+    public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) =>
+        Euler(-MathF.Asin(forward.normalized.y) * Mathf.Rad2Deg, Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg, 0);
 
     public static Quaternion Slerp(Quaternion a, Quaternion b, float t) =>
-        new(Numerics.Quaternion.Slerp(a.value, b.value, Math.Clamp(t, 0, 1)));
+        new() { value = Numerics.Quaternion.Slerp(a.value, b.value, Math.Clamp(t, 0, 1)) };
 
-    public static Quaternion Inverse(Quaternion rotation) => new(Numerics.Quaternion.Inverse(rotation.value));
+    public static Quaternion Inverse(Quaternion rotation) => new() { value = Numerics.Quaternion.Inverse(rotation.value) };
 
-    public static Quaternion operator *(Quaternion a, Quaternion b) => new(a.value * b.value);
+    public static Quaternion operator *(Quaternion a, Quaternion b) => new() { value = a.value * b.value };
 
     public static Vector3 operator *(Quaternion rotation, Vector3 point)
     {
-        Numerics.Vector3 rotated = Numerics.Vector3.Transform(new Numerics.Vector3(point.x, point.y, point.z), rotation.value);
-        return new Vector3(rotated.X, rotated.Y, rotated.Z);
+        Numerics.Vector3 rotated = Numerics.Vector3.Transform(new(point.x, point.y, point.z), rotation.value);
+        return new(rotated.X, rotated.Y, rotated.Z);
     }
 }
 
@@ -86,7 +77,6 @@ public static class Mathf
 
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     public static float Max(float a, float b) => MathF.Max(a, b);
-    public static float Min(float a, float b) => MathF.Min(a, b);
     public static float Abs(float f) => MathF.Abs(f);
 }
 

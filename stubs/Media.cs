@@ -11,6 +11,11 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
+    public class AsyncOperation
+    {
+        public bool isDone { get; internal set; }
+    }
+
     public class AudioSource : Component
     {
         public void PlayOneShot(AudioClip clip) => Debug.Log($"Sound: {clip.name}");

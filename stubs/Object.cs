@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, not the engine: objects, components, transforms and the lifecycle calls.
+// Stand-in for the Unity engine, not the engine: objects, components, transforms and lifecycle calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,10 +15,10 @@ public class Object
 
     public int GetInstanceID() => id;
 
-    // Destroyed at the end of the frame, as the engine does.
+    // At the end of the frame.
     public static void Destroy(Object obj) => EngineLoop.destroyQueue.Add(obj);
 
-    // A blank copy at the given place: the original's components are not copied.
+    // A blank copy at that place: components are not copied.
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         GameObject clone = new(original.name + "(Clone)");
@@ -54,10 +54,9 @@ public class GameObject : Object
     public bool activeSelf { get; private set; } = true;
     internal bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-    public static GameObject Find(string name) => all.FirstOrDefault(gameObject => gameObject.name == name && gameObject.activeInHierarchy);
+    public static GameObject Find(string name) => all.FirstOrDefault(found => found.name == name && found.activeInHierarchy);
 
-    internal static IEnumerable<T> Active<T>() =>
-        all.Where(gameObject => gameObject.activeInHierarchy).SelectMany(gameObject => gameObject.components).OfType<T>().ToList();
+    internal static List<T> Active<T>() => all.Where(found => found.activeInHierarchy).SelectMany(found => found.components).OfType<T>().ToList();
 
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
@@ -73,35 +72,27 @@ public class GameObject : Object
     {
         bool wasActive = activeInHierarchy;
         activeSelf = value;
-        if (wasActive == activeInHierarchy) return;
-        foreach (Component component in Tree(false).SelectMany(gameObject => gameObject.components).ToList())
-        {
-            if (value) component.Activate();
-            else component.Deactivate();
-        }
+        if (wasActive != activeInHierarchy)
+            foreach (Component component in Tree(false).SelectMany(found => found.components).ToList())
+                if (value) component.Activate(); else component.Deactivate();
     }
 
-    // This object and its children; with inactive ones too when asked.
-    private List<GameObject> Tree(bool inactiveToo) =>
-        transform.children.Select(child => child.gameObject).Where(child => inactiveToo || child.activeSelf)
-            .SelectMany(child => child.Tree(inactiveToo)).Prepend(this).ToList();
+    // This object and its children, the inactive ones too when asked.
+    private List<GameObject> Tree(bool inactiveToo) => transform.children.Select(child => child.gameObject)
+        .Where(child => inactiveToo || child.activeSelf).SelectMany(child => child.Tree(inactiveToo)).Prepend(this).ToList();
 
     internal void DestroyNow()
     {
         if (destroyed) return;
         List<GameObject> tree = Tree(true);
-        foreach (Component component in tree.SelectMany(gameObject => gameObject.components).ToList())
+        foreach (Component component in tree.SelectMany(found => found.components).ToList())
         {
             component.Deactivate();
             if (component is MonoBehaviour { awake: true } behaviour) behaviour.Call("OnDestroy");
             component.destroyed = true;
         }
         transform.parent?.children.Remove(transform);
-        foreach (GameObject gameObject in tree)
-        {
-            gameObject.destroyed = true;
-            all.Remove(gameObject);
-        }
+        foreach (GameObject found in tree) { found.destroyed = true; all.Remove(found); }
     }
 }
 
@@ -122,30 +113,22 @@ public class MonoBehaviour : Component
 
     internal override void Activate()
     {
-        if (!awake)
-        {
-            awake = true;
-            Call("Awake");
-        }
-        if (!enabled)
-        {
-            enabled = true;
-            Call("OnEnable");
-        }
+        if (!awake) { awake = true; Call("Awake"); }
+        if (!enabled) { enabled = true; Call("OnEnable"); }
     }
 
     internal override void Deactivate()
     {
-        if (!enabled) return;
-        enabled = false;
-        Call("OnDisable");
+        if (enabled) { enabled = false; Call("OnDisable"); }
     }
 
-    // Sends an engine message: the method of that name, if the script has one.
+    // Sends an engine message to the method of that name, if the script has one; what it throws is
+    // logged and the frame goes on, as in the engine.
     internal void Call(string message, object argument = null)
     {
         MethodInfo method = GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        method?.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { argument });
+        try { method?.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { argument }); }
+        catch (TargetInvocationException exception) { Debug.Log(exception.InnerException); }
     }
 
     public void Invoke(string methodName, float time) => EngineLoop.invokes.Add((Time.time + time, this, methodName));
@@ -160,11 +143,10 @@ public class Transform : Component
 
     public Transform parent { get => parentTransform; set => SetParent(value); }
 
-    // Keeps the world position and rotation, as the engine does by default.
+    // Keeps the world position and rotation.
     public void SetParent(Transform newParent)
     {
-        Vector3 worldPosition = position;
-        Quaternion worldRotation = rotation;
+        (Vector3 worldPosition, Quaternion worldRotation) = (position, rotation);
         parentTransform?.children.Remove(this);
         parentTransform = newParent;
         newParent?.children.Add(this);
@@ -185,24 +167,12 @@ public class Transform : Component
 
     public Vector3 forward => rotation * Vector3.forward;
 
-    public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-    {
-        this.position = position;
-        this.rotation = rotation;
-    }
+    public void SetPositionAndRotation(Vector3 position, Quaternion rotation) => (this.position, this.rotation) = (position, rotation);
 }
 
 public class SerializeField : Attribute { }
-
-public class HeaderAttribute : Attribute
-{
-    public HeaderAttribute(string header) { }
-}
-
-public class RequireComponent : Attribute
-{
-    public RequireComponent(Type requiredComponent) { }
-}
+public class HeaderAttribute(string header) : Attribute { }
+public class RequireComponent(Type requiredComponent) : Attribute { }
 
 public static class Debug
 {
@@ -211,12 +181,11 @@ public static class Debug
 
 public static class Time
 {
-    public static float time, deltaTime, timeScale = 1;
-    public static float fixedDeltaTime = 0.02f;
+    public static float time, deltaTime, timeScale = 1, fixedDeltaTime = 0.02f;
     public static int frameCount;
 }
 
-// What the editor's inspector does: sets a serialized field, private ones too.
+// The editor's inspector: sets a serialized field, a private one too.
 public static class Inspector
 {
     public static T Set<T>(this T target, string field, object value) where T : Object

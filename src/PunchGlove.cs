@@ -93,5 +93,7 @@ public class PunchGlove : MonoBehaviour
         transform.parent = owner;
         transform.localPosition = Vector3.zero;
         transform.localRotation = Quaternion.identity;
+        // Cleared so the glove stays at its hand until the next launch.
+        owner = null;
     }
 }

@@ -4,18 +4,11 @@ using UnityEngine.SceneManagement;
 
 public static class SceneManagerService
 {
-    // Each name is the name of the scene it loads.
     public enum Scene { UIScene, GameScene }
 
-    public static Task LoadSceneAdditive(Scene scene)
-    {
-        return Load(scene, LoadSceneMode.Additive);
-    }
+    public static Task LoadSceneAdditive(Scene scene) => Load(scene, LoadSceneMode.Additive);
 
-    public static Task LoadScene(Scene scene)
-    {
-        return Load(scene, LoadSceneMode.Single);
-    }
+    public static Task LoadScene(Scene scene) => Load(scene, LoadSceneMode.Single);
 
     private static async Task Load(Scene scene, LoadSceneMode mode)
     {

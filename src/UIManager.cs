@@ -8,7 +8,6 @@ public class UIManager : MonoBehaviour
     [SerializeField]
     private ScreenBase[] screens;
 
-    // One score text per player index; hidden until that player joins.
     [SerializeField]
     private Text[] playerScores;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, not the engine: the frame loop and its await continuations.
+// Stand-in for the Unity engine, not the engine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,20 +10,15 @@ public static class EngineLoop
 {
     internal static readonly List<Object> destroyQueue = new();
     internal static readonly List<(float time, MonoBehaviour target, string method)> invokes = new();
-    internal static Action nextFrame;
     private static readonly LoopContext context = new();
     private static float fixedTimeOwed;
 
-    // One frame: Start, fixed steps of scaled time with physics, Update, LateUpdate, await
-    // continuations, due Invoke calls, then the destroys.
-    public static void RunFrame(float deltaTime = 1 / 60f)
+    // A frame at 60 per second: Start, fixed steps, Update, LateUpdate, continuations, Invoke, destroys.
+    public static void RunFrame()
     {
         SynchronizationContext.SetSynchronizationContext(context);
         Time.frameCount++;
-        Time.time += Time.deltaTime = deltaTime * Time.timeScale;
-        Action pending = nextFrame;
-        nextFrame = null;
-        pending?.Invoke();
+        Time.time += Time.deltaTime = Time.timeScale / 60;
         foreach (MonoBehaviour behaviour in GameObject.Active<MonoBehaviour>().Where(behaviour => !behaviour.started))
         {
             behaviour.started = true;
@@ -36,13 +31,13 @@ public static class EngineLoop
         }
         Send("Update");
         Send("LateUpdate");
-        context.Pump();
+        for (int count = context.queue.Count; count > 0; count--) context.queue.Dequeue()();
         foreach (var due in invokes.Where(call => call.time <= Time.time).ToList())
         {
             invokes.Remove(due);
             due.target.Call(due.method);
         }
-        foreach (GameObject gameObject in destroyQueue.OfType<GameObject>().ToList()) gameObject.DestroyNow();
+        destroyQueue.OfType<GameObject>().ToList().ForEach(gameObject => gameObject.DestroyNow());
         destroyQueue.Clear();
     }
 
@@ -52,30 +47,22 @@ public static class EngineLoop
             if (behaviour.enabled) behaviour.Call(message);
     }
 
-    // Clears the world: every object destroyed, time back to its start.
+    // Clears the world.
     public static void Reset()
     {
         GameObject.all.ToList().ForEach(gameObject => gameObject.DestroyNow());
         destroyQueue.Clear();
         invokes.Clear();
-        context.Clear();
-        nextFrame = null;
+        context.queue.Clear();
         fixedTimeOwed = Time.time = 0;
         Time.timeScale = 1;
     }
 
-    // Runs what was posted before this frame's pump; what that posts waits for the next frame.
+    // What a frame's continuations post runs at the next frame's end.
     private sealed class LoopContext : SynchronizationContext
     {
-        private readonly Queue<Action> queue = new();
+        internal readonly Queue<Action> queue = new();
 
         public override void Post(SendOrPostCallback callback, object state) => queue.Enqueue(() => callback(state));
-
-        internal void Pump()
-        {
-            for (int count = queue.Count; count > 0; count--) queue.Dequeue()();
-        }
-
-        internal void Clear() => queue.Clear();
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity Input System, not the Input System: players, their devices and actions.
+// Stand-in for the Unity Input System, not the Input System.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,7 +27,6 @@ public class Keyboard : InputDevice
 
     public KeyControl this[Key key] => new(pressedFrames.GetValueOrDefault(key) == Time.frameCount);
 
-    // Pressed in the next frame.
     public void Press(Key key) => pressedFrames[key] = Time.frameCount + 1;
 }
 
@@ -41,30 +40,25 @@ public record InputAction(string name)
 
 public class PlayerInput : MonoBehaviour
 {
-    private static readonly List<PlayerInput> players = new();
     public int playerIndex { get; private set; }
     public string currentControlScheme { get; private set; }
     public List<InputDevice> devices { get; } = new();
     public event Action<InputAction.CallbackContext> onActionTriggered;
     public event Action<PlayerInput> onDeviceLost, onDeviceRegained;
 
-    // What the input manager does on a join: the lowest free index, the device and its scheme, then
-    // the player's object, built inactive, is activated.
+    // As the input manager joins: the lowest free index, then the prefab is activated.
     public static PlayerInput Join(GameObject player, string controlScheme, InputDevice device)
     {
         PlayerInput input = player.GetComponent<PlayerInput>();
-        input.playerIndex = Enumerable.Range(0, 9).First(index => players.All(other => other.playerIndex != index));
+        input.playerIndex = Enumerable.Range(0, 9).First(index => GameObject.Active<PlayerInput>().All(other => other.playerIndex != index));
         input.currentControlScheme = controlScheme;
         input.devices.Add(device);
-        players.Add(input);
         player.SetActive(true);
         return input;
     }
 
-    public void Trigger(string actionName, object value = null, bool performed = true) =>
-        onActionTriggered?.Invoke(new(new(actionName), performed, value));
+    public void Trigger(string actionName, object value = null) => onActionTriggered?.Invoke(new(new(actionName), true, value));
 
     public void LoseDevice() => onDeviceLost?.Invoke(this);
     public void RegainDevice() => onDeviceRegained?.Invoke(this);
-    private void OnDestroy() => players.Remove(this);
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, not the engine: vectors, rotations and the few maths calls made.
+// Stand-in for the Unity engine, not the engine.
 using System;
 using Numerics = System.Numerics;
 
@@ -43,26 +43,25 @@ public struct Vector3(float x, float y, float z)
     public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 }
 
-public struct Quaternion
+public struct Quaternion(Numerics.Quaternion value)
 {
-    private Numerics.Quaternion value;
+    private Numerics.Quaternion value = value;
 
-    public static Quaternion identity => new() { value = Numerics.Quaternion.Identity };
+    public static Quaternion identity => new(Numerics.Quaternion.Identity);
 
     // Degrees, applied as the engine does: z first, then x, then y.
     public static Quaternion Euler(float x, float y, float z) =>
-        new() { value = Numerics.Quaternion.CreateFromYawPitchRoll(y / Mathf.Rad2Deg, x / Mathf.Rad2Deg, z / Mathf.Rad2Deg) };
+        new(Numerics.Quaternion.CreateFromYawPitchRoll(y / Mathf.Rad2Deg, x / Mathf.Rad2Deg, z / Mathf.Rad2Deg));
 
-    // Keeps the world's up; the game only asks for upwards = Vector3.up.
     public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) =>
         Euler(-MathF.Asin(forward.normalized.y) * Mathf.Rad2Deg, Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg, 0);
 
     public static Quaternion Slerp(Quaternion a, Quaternion b, float t) =>
-        new() { value = Numerics.Quaternion.Slerp(a.value, b.value, Math.Clamp(t, 0, 1)) };
+        new(Numerics.Quaternion.Slerp(a.value, b.value, Math.Clamp(t, 0, 1)));
 
-    public static Quaternion Inverse(Quaternion rotation) => new() { value = Numerics.Quaternion.Inverse(rotation.value) };
+    public static Quaternion Inverse(Quaternion rotation) => new(Numerics.Quaternion.Inverse(rotation.value));
 
-    public static Quaternion operator *(Quaternion a, Quaternion b) => new() { value = a.value * b.value };
+    public static Quaternion operator *(Quaternion a, Quaternion b) => new(a.value * b.value);
 
     public static Vector3 operator *(Quaternion rotation, Vector3 point)
     {

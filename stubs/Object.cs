@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, not the engine: objects, components, transforms and lifecycle calls.
+// Stand-in for the Unity engine, not the engine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,10 +15,9 @@ public class Object
 
     public int GetInstanceID() => id;
 
-    // At the end of the frame.
     public static void Destroy(Object obj) => EngineLoop.destroyQueue.Add(obj);
 
-    // A blank copy at that place: components are not copied.
+    // Components are not copied.
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         GameObject clone = new(original.name + "(Clone)");
@@ -32,10 +31,7 @@ public class Object
     public static bool operator !=(Object a, Object b) => !(a == b);
 }
 
-public class ScriptableObject : Object
-{
-    public static T CreateInstance<T>() where T : ScriptableObject, new() => new();
-}
+public class ScriptableObject : Object { }
 
 public class GameObject : Object
 {
@@ -77,7 +73,6 @@ public class GameObject : Object
                 if (value) component.Activate(); else component.Deactivate();
     }
 
-    // This object and its children, the inactive ones too when asked.
     private List<GameObject> Tree(bool inactiveToo) => transform.children.Select(child => child.gameObject)
         .Where(child => inactiveToo || child.activeSelf).SelectMany(child => child.Tree(inactiveToo)).Prepend(this).ToList();
 
@@ -122,13 +117,12 @@ public class MonoBehaviour : Component
         if (enabled) { enabled = false; Call("OnDisable"); }
     }
 
-    // Sends an engine message to the method of that name, if the script has one; what it throws is
-    // logged and the frame goes on, as in the engine.
+    // What a script throws is logged and the frame goes on.
     internal void Call(string message, object argument = null)
     {
         MethodInfo method = GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         try { method?.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { argument }); }
-        catch (TargetInvocationException exception) { Debug.Log(exception.InnerException); }
+        catch (TargetInvocationException exception) { Debug.Log($"{message}: {exception.InnerException.Message}"); }
     }
 
     public void Invoke(string methodName, float time) => EngineLoop.invokes.Add((Time.time + time, this, methodName));
@@ -143,7 +137,6 @@ public class Transform : Component
 
     public Transform parent { get => parentTransform; set => SetParent(value); }
 
-    // Keeps the world position and rotation.
     public void SetParent(Transform newParent)
     {
         (Vector3 worldPosition, Quaternion worldRotation) = (position, rotation);
@@ -185,7 +178,7 @@ public static class Time
     public static int frameCount;
 }
 
-// The editor's inspector: sets a serialized field, a private one too.
+// The editor's inspector: sets a serialized field.
 public static class Inspector
 {
     public static T Set<T>(this T target, string field, object value) where T : Object
@@ -193,4 +186,23 @@ public static class Inspector
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         return target;
     }
+}
+
+public class Material : Object { }
+public class AudioClip : Object { }
+
+public class MeshRenderer : Component
+{
+    public Material material;
+}
+
+public class AudioSource : Component
+{
+    // Printed: the stand-in for the speakers.
+    public void PlayOneShot(AudioClip clip) => Debug.Log($"Sound: {clip.name}");
+}
+
+public class AsyncOperation
+{
+    public bool isDone { get; internal set; }
 }

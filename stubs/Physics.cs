@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's physics, not the engine: rigidbodies, spheres resting on solid
-// boxes, contact messages and sphere casts.
+// Stand-in for the Unity engine, not the engine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +6,7 @@ using System.Linq;
 namespace UnityEngine;
 
 public enum ForceMode { Force, Impulse }
-public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+public enum QueryTriggerInteraction { Ignore }
 public struct RaycastHit { }
 public struct ContactPoint { public Vector3 point; }
 
@@ -15,7 +14,6 @@ public struct LayerMask
 {
     public int value;
     public static implicit operator int(LayerMask mask) => mask.value;
-    public static implicit operator LayerMask(int value) => new() { value = value };
 }
 
 public class Collision
@@ -73,11 +71,11 @@ public class SphereCollider : Collider
 // Axis-aligned: the box's rotation is not applied.
 public class BoxCollider : Collider
 {
-    public Vector3 center, size = new(1, 1, 1);
+    public Vector3 size = new(1, 1, 1);
 
     internal override Vector3 ClosestPoint(Vector3 point)
     {
-        Vector3 low = transform.position + center - size / 2, high = low + size;
+        Vector3 low = transform.position - size / 2, high = low + size;
         return new(Math.Clamp(point.x, low.x, high.x), Math.Clamp(point.y, low.y, high.y), Math.Clamp(point.z, low.z, high.z));
     }
 }
@@ -90,28 +88,21 @@ public static class Physics
     {
         GameObject.Active<Rigidbody>().ForEach(body => body.Step(deltaTime));
         List<Collider> colliders = GameObject.Active<Collider>();
-        foreach (SphereCollider sphere in colliders.OfType<SphereCollider>().Where(sphere => sphere.Moving && !sphere.isTrigger))
-            foreach (BoxCollider box in colliders.OfType<BoxCollider>().Where(box => !box.isTrigger))
-            {
-                // A sphere sunk into a solid box is set back on its surface and stops moving into it.
-                Vector3 offset = sphere.transform.position - box.ClosestPoint(sphere.transform.position);
-                Vector3 normal = offset.sqrMagnitude > 0 ? offset.normalized : Vector3.up;
-                Rigidbody body = sphere.GetComponent<Rigidbody>();
-                if (offset.magnitude >= sphere.radius) continue;
-                sphere.transform.position += normal * (sphere.radius - offset.magnitude);
-                body.linearVelocity -= normal * MathF.Min(0, Vector3.Dot(body.linearVelocity, normal));
-            }
-
         HashSet<(Collider, Collider)> now = new();
-        for (int i = 0; i < colliders.Count; i++)
-            for (int j = i + 1; j < colliders.Count; j++)
+        foreach (SphereCollider sphere in colliders.OfType<SphereCollider>().Where(sphere => sphere.Moving))
+            foreach (Collider other in colliders.Where(other => other != sphere))
             {
-                Collider a = colliders[i], b = colliders[j];
-                SphereCollider sphere = a as SphereCollider ?? b as SphereCollider;
-                Collider other = sphere == a ? b : a;
-                if (sphere == null || !(a.Moving || b.Moving) || !other.Touches(sphere.transform.position, sphere.radius)) continue;
-                if (now.Add((a, b)) && !touching.Contains((a, b)))
-                    Contact(a, b, other.ClosestPoint(sphere.transform.position));
+                Vector3 offset = sphere.transform.position - other.ClosestPoint(sphere.transform.position);
+                if (other is BoxCollider && !other.isTrigger && !sphere.isTrigger && offset.magnitude < sphere.radius)
+                {
+                    Vector3 normal = offset.sqrMagnitude > 0 ? offset.normalized : Vector3.up;
+                    Rigidbody body = sphere.GetComponent<Rigidbody>();
+                    sphere.transform.position += normal * (sphere.radius - offset.magnitude);
+                    body.linearVelocity -= normal * MathF.Min(0, Vector3.Dot(body.linearVelocity, normal));
+                }
+                (Collider, Collider) pair = sphere.GetInstanceID() < other.GetInstanceID() ? (sphere, other) : (other, sphere);
+                if (other.Touches(sphere.transform.position, sphere.radius) && now.Add(pair) && !touching.Contains(pair))
+                    Contact(sphere, other, other.ClosestPoint(sphere.transform.position));
             }
         touching = now;
     }
@@ -124,8 +115,7 @@ public static class Physics
                 else behaviour.Call("OnCollisionEnter", new Collision { collider = other, contacts = new[] { new ContactPoint { point = point } } });
     }
 
-    // Finds a solid collider on the mask that the swept sphere reaches; those it overlaps at the
-    // start don't count.
+    // Colliders the sphere overlaps at the start don't count.
     public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance,
         int layerMask, QueryTriggerInteraction queryTriggerInteraction)
     {

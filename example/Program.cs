@@ -1,59 +1,42 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using static Scenes;
 
 // The engine's part: boots the game, joins players, presses the lobby's start, feeds scripted input.
-Scenes.Boot();
-Debug.Log($"Booted, time scale {Time.timeScale}");
-PlayerController red = Scenes.Join("Gamepad", new Gamepad()), blue = Scenes.Join("Gamepad", new Gamepad());
-PlayerController green = Scenes.Join("Keyboard&Mouse", Keyboard.current);
-Scenes.Run(1);
-Debug.Log($"Joined {red.Name} and {blue.Name}; keyboard player kept: {green != null}");
+Boot();
+PlayerController red = Join("Gamepad", new Gamepad()), blue = Join("Gamepad", new Gamepad());
+PlayerController green = Join("Keyboard&Mouse", Keyboard.current);
+Run(1);
 Keyboard.current.Press(Key.F1);
-Scenes.Run(1);
-green = Scenes.Join("Keyboard&Mouse", Keyboard.current);
-Scenes.Run(1);
-Debug.Log($"Keyboard player {green.Name} kept: {green != null}");
-
+Run(1);
+green = Join("Keyboard&Mouse", Keyboard.current);
+Run(1);
 GameManager.Instance.StartMatch();
-Debug.Log($"Match started, time scale {Time.timeScale}");
-PlayerInput Input(PlayerController player) => player.GetComponent<PlayerInput>();
-Vector2 Stick(Vector3 direction) => new(direction.normalized.x, direction.normalized.z);
-void Report() => PlayerController.PlayerControllers.ForEach(player =>
-    Debug.Log($"  {player.Name}: at {player.transform.position}, speed {player.rigid.linearVelocity}, alive {player.Alive}, score {player.Score}"));
-Report();
-
-Input(red).Trigger("Jump");
-Scenes.Run(20);
-Debug.Log($"{red.Name} jumped to {red.transform.position}, then rolls toward {blue.Name}, looking at them");
-Scenes.Run(40);
-while (Vector3.Distance(red.transform.position, blue.transform.position) > 2.5f)
+void Report(string what)
 {
-    Input(red).Trigger("Move", Stick(blue.transform.position - red.transform.position));
-    Input(red).Trigger("Look", Stick(blue.transform.position - red.transform.position));
-    Scenes.Run(1);
+    Debug.Log($"{what}: time scale {Time.timeScale}");
+    foreach (PlayerController player in PlayerController.PlayerControllers)
+        Debug.Log($"  {player.Name} at {player.transform.position}, speed {player.rigid.linearVelocity}, score {player.Score}");
 }
-Input(red).Trigger("Attack");
-while (red.rigid.linearVelocity.sqrMagnitude > 0.5f)
-{
-    Input(red).Trigger("Move", Stick(-red.rigid.linearVelocity));
-    Scenes.Run(1);
-}
-Input(red).Trigger("Move", Vector2.zero);
-Debug.Log($"{red.Name} punched {blue.Name} and braked");
-Report();
+void Send(PlayerController player, string action, Vector3 direction = default) =>
+    player.GetComponent<PlayerInput>().Trigger(action, new Vector2(direction.normalized.x, direction.normalized.z));
+Report("Match started");
 
-Input(blue).Trigger("Pause");
-Debug.Log($"Paused: {GameManager.Instance.Paused}, time scale {Time.timeScale}, pause screen shown {GameObject.Find("PauseScreen") != null}");
-Input(blue).Trigger("Pause");
-Debug.Log($"Paused: {GameManager.Instance.Paused}, time scale {Time.timeScale}, pause screen shown {GameObject.Find("PauseScreen") != null}");
-
-Debug.Log($"{green.Name} rolls off the arena too");
-while (red.Score + blue.Score + green.Score == 0)
+Send(red, "Jump");
+Send(blue, "Look", blue.transform.position - red.transform.position);
+Run(60);
+for (; Vector3.Distance(red.transform.position, blue.transform.position) > 2.5f; Run(1))
 {
-    Input(green).Trigger("Move", Stick(green.transform.position));
-    Scenes.Run(1);
+    Send(red, "Move", blue.transform.position - red.transform.position);
+    Send(red, "Look", blue.transform.position - red.transform.position);
 }
-Debug.Log($"Round over, a new round starts; score texts: {string.Join(", ", PlayerController.PlayerControllers.Select(
-    player => GameObject.Find("Score" + player.Index).GetComponent<UnityEngine.UI.Text>().text))}");
-Report();
+Send(red, "Attack");
+for (; red.rigid.linearVelocity.sqrMagnitude > 0.5f; Run(1)) Send(red, "Move", -red.rigid.linearVelocity);
+Send(red, "Move");
+Send(blue, "Pause");
+Debug.Log($"Paused {GameManager.Instance.Paused}, time scale {Time.timeScale}, {GameObject.Find("PauseScreen")?.name}");
+Send(blue, "Pause");
+Report($"{red.Name} jumped, rolled to {blue.Name} and punched; paused and resumed");
+
+for (; red.Score + blue.Score + green.Score == 0; Run(1)) Send(green, "Move", green.transform.position);
+Report($"{blue.Name} and {green.Name} rolled off; a new round starts");

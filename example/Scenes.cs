@@ -7,7 +7,7 @@ using UnityEngine.UI;
 // The host's part: the boot, UI and game scenes' objects and the player prefab, built in code.
 public static class Scenes
 {
-    // Clears the world, then boots as the engine would: the boot scene, then BootManager's loads.
+    // Clears the world, builds the boot scene, runs BootManager.
     public static void Boot()
     {
         EngineLoop.Reset();
@@ -16,7 +16,7 @@ public static class Scenes
         GameObject loading = Make("LoadingManager");
         loading.AddComponent<LoadingManager>().Set("loadingScreen", Make("LoadingScreen", loading.transform));
         Make("BootManager").AddComponent<BootManager>();
-        Run(6);
+        Run(2);
     }
 
     public static void Run(int frames)
@@ -27,11 +27,11 @@ public static class Scenes
     public static PlayerController Join(string controlScheme, InputDevice device) =>
         PlayerInput.Join(BuildPlayer(), controlScheme, device).GetComponent<PlayerController>();
 
-    private static GameObject Make(string name, Transform parent = null, Vector3 localPosition = default)
+    private static GameObject Make(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
     {
         GameObject gameObject = new(name);
         gameObject.transform.SetParent(parent);
-        gameObject.transform.localPosition = localPosition;
+        gameObject.transform.localPosition = new Vector3(x, y, z);
         return gameObject;
     }
 
@@ -39,9 +39,9 @@ public static class Scenes
     {
         GameObject ui = Make("UIManager"), pause = Make("PauseScreen", ui.transform);
         pause.AddComponent<ScreenBase>().Type = ScreenBase.ScreenType.Pause;
+        pause.SetActive(false);
         Text[] scores = Enumerable.Range(0, 4).Select(index => Make("Score" + index, ui.transform).AddComponent<Text>()).ToArray();
         foreach (Text text in scores) text.gameObject.SetActive(false);
-        pause.SetActive(false);
         ui.AddComponent<UIManager>().Set("screens", new[] { pause.GetComponent<ScreenBase>() }).Set("playerScores", scores);
     }
 
@@ -50,18 +50,18 @@ public static class Scenes
         Make("GameManager").AddComponent<GameManager>();
         GameObject sound = Make("SoundManager");
         sound.AddComponent<AudioSource>();
-        SoundDefinitions clips = ScriptableObject.CreateInstance<SoundDefinitions>();
+        SoundDefinitions clips = new SoundDefinitions();
         foreach (string clip in new[] { "playerContactLevel", "playerContactPlayer", "playerJump", "playerContactMask" })
             clips.Set(clip, new AudioClip { name = clip });
         sound.AddComponent<SoundManager>().soundDefinitions = clips;
-        // The arena: a solid 10 by 10 floor on the ground layer, its top at y = 0.
-        GameObject floor = Make("Floor", null, new Vector3(0, -0.5f, 0));
+        // The arena's floor, on the ground layer, its top at y = 0.
+        GameObject floor = Make("Floor", null, 0, -0.5f);
         floor.layer = 6;
         floor.AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
         for (int slot = 0; slot < 4; slot++)
-            Make("Start" + slot, null, new Vector3(slot % 2 * 4 - 2, 0.5f, slot / 2 * 4 - 2)).AddComponent<PlayerDefinition>();
+            Make("Start" + slot, null, slot % 2 * 4 - 2, 0.5f, slot / 2 * 4 - 2).AddComponent<PlayerDefinition>();
         Make("KeyboardJoiner").AddComponent<KeyboardJoiner>();
-        GameObject mask = Make("Mask", null, new Vector3(0, 0.5f, 3.5f));
+        GameObject mask = Make("Mask", null, 0, 0.5f, 3.5f);
         mask.AddComponent<SphereCollider>().isTrigger = true;
         mask.AddComponent<Debuff>();
     }
@@ -69,38 +69,30 @@ public static class Scenes
     // The player prefab, built inactive: the input manager activates it on a join.
     public static GameObject BuildPlayer()
     {
-        PlayerColors colors = ScriptableObject.CreateInstance<PlayerColors>();
+        PlayerColors colors = new PlayerColors();
         colors.Names = new[] { "Red", "Blue", "Green", "Yellow" };
-        colors.MaterialSets = colors.Names.Select(name => new MaterialSet
-        {
-            Materials = new[] { new Material { name = name }, new Material { name = name + " trim" } }
-        }).ToArray();
-        GameObject root = Make("Player");
+        colors.MaterialSets = colors.Names.Select(name => new MaterialSet { Materials = new[] { new Material { name = name } } }).ToArray();
+        GameObject root = Make("Player"), follower = Make("Follower", root.transform), model = Make("Model", follower.transform);
         root.SetActive(false);
-        Rigidbody rigid = root.AddComponent<Rigidbody>();
-        root.AddComponent<SphereCollider>().radius = 0.5f;
+        root.AddComponent<Rigidbody>();
+        root.AddComponent<SphereCollider>();
         root.AddComponent<PlayerInput>();
         PlayerController controller = root.AddComponent<PlayerController>();
         root.AddComponent<PlayerHealth>().maxDistance = 12;
-        GameObject follower = Make("Follower", root.transform), model = Make("Model", follower.transform);
         follower.AddComponent<HardFollowScript>().Set("targetTransform", root.transform);
         Transform look = Make("Look", follower.transform).transform;
-        controller.rigid = rigid;
+        controller.rigid = root.GetComponent<Rigidbody>();
         controller.moveScale = 10;
         controller.moveScaleAir = 3;
-        controller.hardFollower = follower.transform;
         controller.leanFromInput = model.AddComponent<LeanFromInput>();
-        controller.MeshRendererSet = new MeshRendererSet
-        {
-            meshRenders = new[] { model.AddComponent<MeshRenderer>(), Make("Trim", model.transform).AddComponent<MeshRenderer>() }
-        };
-        controller.Set("_playerColors", colors).Set("lookTransform", look).Set("groundMask", (LayerMask)(1 << 6))
-            .Set("debuffIndicator", Make("DebuffIndicator", model.transform, Vector3.up)).Set("hitVFXPrefab", Make("HitVFX"))
-            .Set("rayCastOrigin", Make("RayCastOrigin", follower.transform, new Vector3(0, -0.25f, 0)).transform);
-        // Each glove at its hand, the hands in front of the marble and outside it.
+        controller.MeshRendererSet = new MeshRendererSet { meshRenders = new[] { model.AddComponent<MeshRenderer>() } };
+        controller.Set("_playerColors", colors).Set("lookTransform", look).Set("groundMask", new LayerMask { value = 1 << 6 })
+            .Set("debuffIndicator", Make("DebuffIndicator", model.transform, 0, 1)).Set("hitVFXPrefab", Make("HitVFX"))
+            .Set("rayCastOrigin", Make("RayCastOrigin", follower.transform, 0, -0.25f).transform);
+        // The hands sit in front of the marble, outside it.
         foreach ((string fist, float x) in new[] { ("leftFist", -0.5f), ("rightFist", 0.5f) })
         {
-            GameObject glove = Make(fist, Make("Hand", look, new Vector3(x, 0, 0.75f)).transform);
+            GameObject glove = Make(fist, Make("Hand", look, x, 0, 0.75f).transform);
             glove.AddComponent<Rigidbody>().useGravity = false;
             glove.AddComponent<SphereCollider>().radius = 0.15f;
             controller.Set(fist, glove.AddComponent<PunchGlove>());

@@ -4,6 +4,7 @@ using static Scenes;
 
 // The engine's part: boots the game, joins players, presses the lobby's start, feeds scripted input.
 Boot();
+Debug.Log($"Booted: time scale {Time.timeScale}");
 PlayerController red = Join("Gamepad", new Gamepad()), blue = Join("Gamepad", new Gamepad());
 PlayerController green = Join("Keyboard&Mouse", Keyboard.current);
 Run(1);
@@ -31,7 +32,7 @@ for (; Vector3.Distance(red.transform.position, blue.transform.position) > 2.5f;
     Send(red, "Look", blue.transform.position - red.transform.position);
 }
 Send(red, "Attack");
-for (; red.rigid.linearVelocity.sqrMagnitude > 0.5f; Run(1)) Send(red, "Move", -red.rigid.linearVelocity);
+for (; red.rigid.linearVelocity.sqrMagnitude > 0.1f; Run(1)) Send(red, "Move", -red.rigid.linearVelocity);
 Send(red, "Move");
 Send(blue, "Pause");
 Debug.Log($"Paused {GameManager.Instance.Paused}, time scale {Time.timeScale}, {GameObject.Find("PauseScreen")?.name}");

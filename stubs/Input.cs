@@ -50,7 +50,8 @@ public class PlayerInput : MonoBehaviour
     public static PlayerInput Join(GameObject player, string controlScheme, InputDevice device)
     {
         PlayerInput input = player.GetComponent<PlayerInput>();
-        input.playerIndex = Enumerable.Range(0, 9).First(index => GameObject.Active<PlayerInput>().All(other => other.playerIndex != index));
+        List<PlayerInput> joined = GameObject.Active<PlayerInput>();
+        input.playerIndex = Enumerable.Range(0, 9).First(index => joined.All(other => other.playerIndex != index));
         input.currentControlScheme = controlScheme;
         input.devices.Add(device);
         player.SetActive(true);

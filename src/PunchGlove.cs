@@ -68,8 +68,8 @@ public class PunchGlove : MonoBehaviour
 
     void OnCollisionEnter(Collision collision)
     {
-        // Hits on the owner transform are ignored.
-        if (collision.transform == owner) return;
+        // Hits while attached, or on the owner, are ignored.
+        if (owner == null || collision.transform == owner) return;
 
         PlayerController player = collision.collider.GetComponent<PlayerController>();
         if (player != null && player.Alive)

@@ -13,7 +13,7 @@ public class HardFollowScript : MonoBehaviour
             return;
         }
 
-        transform.position = targetTransform?.position ?? Vector3.zero;
+        transform.position = targetTransform.position;
     }
 
     void OnEnable()
